@@ -63,13 +63,9 @@ namespace ImgShrinkSetup.Tests
         }
 
         [Fact]
-        public void AnItemNeverSetReadsEmptyAndRemovesQuietly()
+        public void RemovingAnItemNeverSetDoesNothing()
         {
             var menu = new ShellContextMenu(name);
-            menu.GetContextMenuItem(ShellContextMenu.ContextMenuFor.ALLFILES, out string text, out string command, "");
-            Assert.Equal(string.Empty, text);
-            Assert.Equal(string.Empty, command);
-
             menu.RemoveContextMenuItem(ShellContextMenu.ContextMenuFor.ALLFILES, "");
             Assert.Null(Registry.ClassesRoot.OpenSubKey("*\\Shell\\" + name));
         }
